@@ -1,0 +1,39 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Spawned at the click point. It removes itself when its first animation clip ends and slows
+/// enemies when SpellsTrigger calls CastSpell.
+/// </summary>
+public class FreezeSpell : MonoBehaviour
+{
+    public Animator animator;
+    
+    // Start is called before the first frame update
+    void Start()
+    {
+        StartCoroutine(WaitForAnimationEnd());
+    }
+
+    IEnumerator WaitForAnimationEnd()
+    {
+        var length = animator.runtimeAnimatorController.animationClips[0].length;
+        yield return new WaitForSeconds(length);
+        Destroy(gameObject);
+    }
+
+    public void CastSpell()
+    {
+        Vector2 worldPoint = new Vector2(transform.localPosition.x, transform.localPosition.y);
+        foreach (var enemy in SpawnEnemies.i.spawnedEnemies)
+        {
+            // The radius of 200 is scaled by the grid's x scale, as in the fire spell. Null
+            // entries are enemies that were destroyed.
+            if (enemy != null && Vector2.Distance(new Vector2(enemy.transform.localPosition.x, enemy.transform.localPosition.y), worldPoint) < 200 / BackgroundResizer.i.grid.transform.localScale.x)
+            {
+                enemy.GetComponent<EnemyBehaviour>().Freeze(3000, 50.0f);
+            }
+        }
+    }
+}
