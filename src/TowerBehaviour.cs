@@ -485,7 +485,7 @@ public class TowerBehaviour : MonoBehaviour
         stoneclclass.damage = damage;
         stoneclclass.catapult = transform.GetChild(1);
         stoneclclass.radius = shotRadius;
-        stoneClass.parentTower = this;
+        stoneclclass.parentTower = this;
         // The catapult uses a fixed 2 s cooldown instead of shotDelay.
         yield return new WaitForSeconds(2);
         towerState = TowerState.Searching;
