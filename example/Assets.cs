@@ -234,7 +234,7 @@ public class Assets
             point.AddComponent<SuperObject>().m_Type = "poi";
             var custom = point.AddComponent<SuperCustomProperties>();
             for (int i = 0; i < properties.Length; i += 2)
-                custom.m_Properties.Add(new CustomProperty { m_Name = properties[i], m_Type = "int", m_Value = properties[i + 1] });
+                custom.m_Properties.Add(new CustomProperty { m_Name = properties[i], m_Value = properties[i + 1] });
         }
         foreach (var (spot, x, y) in layout.spots)
         {

@@ -1,4 +1,3 @@
-using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -109,10 +108,5 @@ public static class Build
     {
         PlayerLoop.KeepAsAsset(root);
         return root;
-    }
-
-    public static T Find<T>(GameObject root, string name) where T : Component
-    {
-        return root.GetComponentsInChildren<Transform>().First(t => t.name == name).GetComponent<T>();
     }
 }

@@ -9,8 +9,6 @@ namespace SuperTiled2Unity
 {
     public class SuperObject : MonoBehaviour
     {
-        public int m_Id;
-        public string m_TiledName;
         public string m_Type;
     }
 
@@ -18,7 +16,6 @@ namespace SuperTiled2Unity
     public class CustomProperty
     {
         public string m_Name;
-        public string m_Type;
         public string m_Value;
     }
 

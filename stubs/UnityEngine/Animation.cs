@@ -49,8 +49,6 @@ namespace UnityEngine
             return new AnimationClip { name = name, length = length, events = events };
         }
 
-        public void AddEvent(AnimationEvent evt) => events = events.Append(evt).ToArray();
-
         /// <summary>Animates the transform's scale: m_LocalScale.x, .y or .z of the object itself.</summary>
         public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve) => curves[propertyName] = curve;
     }
@@ -68,8 +66,6 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         internal string clipName;
-        public float length { get; internal set; }
-        public float normalizedTime { get; internal set; }
 
         public bool IsName(string name) => clipName == name;
     }
@@ -106,12 +102,7 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo
-            {
-                clipName = current?.name,
-                length = current?.length ?? 0,
-                normalizedTime = current == null || current.length == 0 ? 1 : clipTime / current.length,
-            };
+            return new AnimatorStateInfo { clipName = current?.name };
         }
 
         void PlayClip(AnimationClip clip)

@@ -13,7 +13,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f;
-        public bool loop;
         [System.NonSerialized] bool playing;
 
         /// <summary>The names of the clips played, in order, each with the volume it was played at.</summary>

@@ -45,14 +45,6 @@ namespace UnityEngine
             Save();
         }
 
-        public static bool HasKey(string key) => Loaded.ints.ContainsKey(key) || Loaded.strings.ContainsKey(key);
-
-        public static void DeleteAll()
-        {
-            store = new Store();
-            Save();
-        }
-
         public static void Save() => File.WriteAllText(path, JsonConvert.SerializeObject(Loaded, Formatting.Indented));
 
         /// <summary>Drops what is held in memory, so the next read comes from the file, as after a restart.</summary>

@@ -149,9 +149,6 @@ namespace UnityEngine
         [NonSerialized] internal bool keptOnLoad;
 
         public string tag = "Untagged";
-        public int layer;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name) : this(name, typeof(Transform), true) { }
 
@@ -328,8 +325,6 @@ namespace UnityEngine
                     PlayerLoop.Wake(this);
             }
         }
-
-        public bool isActiveAndEnabled => enabled && gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -343,20 +338,12 @@ namespace UnityEngine
             if (routine != null)
                 routine.done = true;
         }
-
-        public void StopAllCoroutines() => PlayerLoop.StopCoroutines(this);
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     public static class Debug
     {
-        /// <summary>What the scripts logged and what they threw, for the start to print.</summary>
+        /// <summary>What the scripts threw, for the start to print.</summary>
         public static readonly List<string> messages = new List<string>();
-
-        public static void Log(object message) => messages.Add(message?.ToString());
-
-        public static void LogError(object message) => messages.Add("error: " + message);
 
         public static void LogException(Exception exception) => messages.Add("exception: " + exception);
     }

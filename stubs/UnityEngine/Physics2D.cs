@@ -8,7 +8,24 @@ namespace UnityEngine
 {
     public abstract class Collider2D : Behaviour
     {
+        public Vector2 offset;
+
         internal abstract bool Contains(Vector2 worldPoint);
+
+        /// <summary>Takes the size of the renderer's box, in the object's own units.</summary>
+        internal abstract void FitTo(Vector2 localSize);
+
+        /// <summary>On an object with a renderer the collider takes the renderer's bounds, as Unity does.</summary>
+        internal override void OnAdded()
+        {
+            Renderer renderer = gameObject.GetComponent<Renderer>();
+            if (renderer == null)
+                return;
+            Vector3 scale = transform.lossyScale;
+            Bounds b = renderer.bounds;
+            offset = ToLocal(transform, b.center);
+            FitTo(new Vector2(b.size.x / Math.Abs(scale.x), b.size.y / Math.Abs(scale.y)));
+        }
 
         internal static Vector2 ToLocal(Transform t, Vector2 worldPoint)
         {
@@ -20,19 +37,8 @@ namespace UnityEngine
     public class CircleCollider2D : Collider2D
     {
         public float radius = 0.5f;
-        public Vector2 offset;
 
-        /// <summary>On an object with a renderer the circle takes the renderer's size, as Unity does.</summary>
-        internal override void OnAdded()
-        {
-            Renderer renderer = gameObject.GetComponent<Renderer>();
-            if (renderer == null)
-                return;
-            Vector3 scale = transform.lossyScale;
-            Bounds b = renderer.bounds;
-            radius = Math.Max(b.extents.x / Math.Abs(scale.x), b.extents.y / Math.Abs(scale.y));
-            offset = ToLocal(transform, b.center);
-        }
+        internal override void FitTo(Vector2 localSize) => radius = Math.Max(localSize.x, localSize.y) / 2f;
 
         internal override bool Contains(Vector2 worldPoint) => Vector2.Distance(ToLocal(transform, worldPoint), offset) <= radius;
     }
@@ -40,19 +46,8 @@ namespace UnityEngine
     public class BoxCollider2D : Collider2D
     {
         public Vector2 size = Vector2.one;
-        public Vector2 offset;
 
-        /// <summary>On an object with a renderer the box takes the renderer's bounds, as Unity does.</summary>
-        internal override void OnAdded()
-        {
-            Renderer renderer = gameObject.GetComponent<Renderer>();
-            if (renderer == null)
-                return;
-            Vector3 scale = transform.lossyScale;
-            Bounds b = renderer.bounds;
-            size = new Vector2(b.size.x / Math.Abs(scale.x), b.size.y / Math.Abs(scale.y));
-            offset = ToLocal(transform, b.center);
-        }
+        internal override void FitTo(Vector2 localSize) => size = localSize;
 
         internal override bool Contains(Vector2 worldPoint)
         {

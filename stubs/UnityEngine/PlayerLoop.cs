@@ -434,10 +434,8 @@ namespace UnityEngine
     public static class Time
     {
         internal static double now;
-        internal static double unscaledNow;
 
         public static float time => (float)now;
-        public static float unscaledTime => (float)unscaledNow;
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float timeScale { get; set; } = 1f;
@@ -447,14 +445,13 @@ namespace UnityEngine
         {
             frameCount++;
             unscaledDeltaTime = frameTime;
-            unscaledNow += frameTime;
             deltaTime = frameTime * timeScale;
             now += deltaTime;
         }
 
         internal static void Reset()
         {
-            now = unscaledNow = 0;
+            now = 0;
             deltaTime = unscaledDeltaTime = 0;
             timeScale = 1f;
             frameCount = 0;
@@ -463,7 +460,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
         Escape = 27,
     }
 

@@ -26,8 +26,6 @@ namespace UnityEngine.Events
             persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
         }
 
-        public int GetPersistentEventCount() => persistentCalls.Count;
-
         /// <summary>Runs each persistent call in order on its target, which may be an object or one of its components.</summary>
         public void Invoke()
         {
