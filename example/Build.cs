@@ -1,3 +1,4 @@
+// The start (example/): the host's part that Unity's player and editor play for the game in src/. See README.md.
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,3 +1,4 @@
+// The start (example/): the host's part that Unity's player and editor play for the game in src/. See README.md.
 using System.Collections.Generic;
 using System.Linq;
 using TMPro;
@@ -15,6 +16,7 @@ public class Scenes
     static readonly Vector2 TopLeft = new Vector2(0, 1);
     static readonly Vector2 TopRight = new Vector2(1, 1);
     static readonly Vector2 Bottom = new Vector2(0.5f, 0);
+    const float CameraSize = 5;
 
     Assets assets;
 
@@ -31,7 +33,7 @@ public class Scenes
         GameObject camera = Node("Main Camera", null);
         camera.tag = "MainCamera";
         camera.transform.position = new Vector3(0, 0, -10);
-        camera.AddComponent<Camera>().orthographicSize = 5;
+        camera.AddComponent<Camera>().orthographicSize = CameraSize;
     }
 
     /// <summary>The objects that the menu keeps through scene loads; the level's copies remove themselves.</summary>
@@ -54,7 +56,7 @@ public class Scenes
     static Transform Canvas()
     {
         GameObject canvas = new GameObject("Canvas", typeof(RectTransform));
-        float scale = 2f * 5 / Screen.height;
+        float scale = 2f * CameraSize / Screen.height;
         canvas.transform.localScale = new Vector3(scale, scale, 1);
         canvas.transform.position = Vector3.zero;
         return canvas.transform;
