@@ -450,9 +450,9 @@ public class EnemyBehaviour : MonoBehaviour
     {
         float startTime = Time.time;
 
-        // The local copy holds the speed from before the stun, and the loop keeps forcing zero so
-        // other effects cannot restart movement.
-        float speed = this.speed;
+        // The local copy holds the enemy's normal speed, not a stunned or slowed one, and the loop
+        // keeps forcing zero so other effects cannot restart movement.
+        float speed = speedHolder;
 
         spriteRenderer.color = new Color(0.3404236f, 0.9622642f, 0.9314442f);
 

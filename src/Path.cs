@@ -36,7 +36,7 @@ public class PathPoint : MonoBehaviour
 
     public PathPoint(PathPoint obj) 
     {
-        Transform = obj.transform;
+        Transform = obj.Transform;
         path = obj.path;
         id = obj.id;
     }

@@ -165,7 +165,7 @@ public class TowerTouchController : MonoBehaviour
             towerPopUpRect.anchoredPosition = new Vector2(144, towerPopUpRect.anchoredPosition.y);
             tsRadius.anchoredPosition = new Vector2(oldPos.x - 144, tsRadius.anchoredPosition.y);
         }
-        else if (towerPopUp.transform.localPosition.x > width-144)
+        else if (towerPopUpRect.anchoredPosition.x > width-144)
         {
             towerPopUpRect.anchoredPosition = new Vector2(width - 144, towerPopUpRect.anchoredPosition.y);
             tsRadius.anchoredPosition = new Vector2(144 - (width - oldPos.x), tsRadius.anchoredPosition.y);

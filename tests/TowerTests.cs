@@ -35,7 +35,11 @@ public class TowerTests
         Assert.Equal(0, Play.Object("TowerPopUp").transform.localScale.x, 2);
 
         play.Do("tap spot2", "wait 0.5", "tap LightningButton", "tap LightningButton");
-        play.Do("tap spot3", "wait 0.5", "tap StoneButton", "tap StoneButton");
+        // A spot near the right edge keeps the pop-up 144 units inside it.
+        Play.Object("tower_spot3").transform.position = new Vector3(8.3f, Play.Object("tower_spot3").transform.position.y, 0);
+        play.Do("tap spot3", "wait 0.5");
+        Assert.Equal(1920 - 144, ((RectTransform)Play.Object("TowerPopUp").transform).anchoredPosition.x, 1);
+        play.Do("tap StoneButton", "tap StoneButton");
         Assert.Equal(80, GameController.i.coins);
         Assert.Null(TowerOn("spot3"));
         Assert.Equal("not_enough_money", SoundManager.i.oneShotSource.played.Last());
@@ -153,5 +157,19 @@ public class TowerTests
         Assert.Same(tower.target, tower.transform.GetChild(0).GetComponent<DigitalRuby.LightningBolt.LightningBoltScript>().EndObject);
         EnemyBehaviour struck = tower.target.GetComponent<EnemyBehaviour>();
         Assert.Equal(struck.life - tower.damage, struck.currentHp);
+
+        // A second stun while the first lasts, or a stun that outlasts a freeze, ends at the
+        // enemy's own speed.
+        Object.Destroy(tower.gameObject);
+        float speed = SpawnEnemies.i.enemyData.First(d => d.type == struck.type).speed;
+        struck.Lightning(100, 1000);
+        play.Do("wait 0.5");
+        struck.Lightning(100, 1000);
+        play.Do("wait 1.5");
+        Assert.Equal(speed, struck.speed);
+        struck.Freeze(300, 50);
+        struck.Lightning(100, 1000);
+        play.Do("wait 1.5");
+        Assert.Equal(speed, struck.speed);
     }
 }
