@@ -283,9 +283,10 @@ public class GameController : MonoBehaviour
         SoundManager.i.PlayOneShot("button");
     }
 
-    public void OnApplicationPause() 
+    public void OnApplicationPause(bool pauseStatus) 
     {
-        GameUI.i.OnPauseButtonClick();
+        if (pauseStatus)
+            GameUI.i.OnPauseButtonClick();
     }
     
     public enum GameState

@@ -179,6 +179,12 @@ public class MenuController : MonoBehaviour
             }
             yield return null;
         }
+        // The last step stops short of 1, so the images are made fully opaque at the end.
+        menuImg.color = new Color(1, 1, 1, 1);
+        foreach (Image img in menuImages)
+        {
+            img.color = new Color(1, 1, 1, 1);
+        }
     }
 
     /// <summary>
@@ -210,6 +216,10 @@ public class MenuController : MonoBehaviour
                 img.color = new Color(1, 1, 1, i);
             }
             yield return null;
+        }
+        foreach (Image img in menuImages)
+        {
+            img.color = new Color(1, 1, 1, 1);
         }
     }
 

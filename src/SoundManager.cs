@@ -27,7 +27,7 @@ public class SoundManager : MonoBehaviour
     {
         if (i != null)
         {
-            Destroy(this);
+            Destroy(gameObject);
             return;
         }
         i = this;

@@ -48,7 +48,7 @@ public static class SpriteFunctions
         }
 
         // Anchors the map's top-left corner to the camera's top-left viewport corner.
-        parent.transform.position = Camera.main.ViewportToWorldPoint(new Vector3(0, 1, 0));
+        parent.transform.position = theCamera.ViewportToWorldPoint(new Vector3(0, 1, 0));
 
         // Z is first set from y, then the local z is forced to 0.
         parent.transform.position = new Vector3(parent.transform.position.x, parent.transform.position.y, parent.transform.position.y);

@@ -155,7 +155,7 @@ public class Timer : MonoBehaviour {
                     downPosLeft = new Vector2(rect.anchoredPosition.x, rect.anchoredPosition.y);
                 }
                 if (transform.position.x >= pathRootTransform.position.x) {
-                    if (rect.anchoredPosition.x < 100) {
+                    if (rect.anchoredPosition.x > 100) {
                         transform.position = new Vector3(pathRootTransform.position.x, transform.position.y, transform.position.z);
                         downPosLeft = new Vector2(rect.anchoredPosition.x, rect.anchoredPosition.y);
                     }

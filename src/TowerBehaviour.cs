@@ -72,8 +72,10 @@ public class TowerBehaviour : MonoBehaviour
                 damage = TowersData.i.towerArchers[level - 1].damage;
                 shotDelay = TowersData.i.towerArchers[level - 1].shotDelay;
 
-                // Only direct children tagged Archer are collected, in child order. Later code
-                // indexes archers[0] and archers[1], so the tower needs at least two of them.
+                // Only direct children tagged Archer are collected, in child order, afresh on each
+                // upgrade. Later code indexes archers[0] and archers[1], so the tower needs at least
+                // two of them.
+                archers.Clear();
                 foreach (Transform child in transform)
                 {
                     if (child.tag == "Archer")

@@ -92,6 +92,7 @@ public class TowerTouchController : MonoBehaviour
             // Ends the first-map tutorial pause started when the pop-up was shown.
             if (MapLoader.i.selectedMapName == "mapWood1" && firstTime)
             {
+                hintSelect.SetActive(false);
                 hintBuild.SetActive(false);
                 Time.timeScale = 1;
                 firstTime = false;
