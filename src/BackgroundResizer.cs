@@ -11,7 +11,7 @@ public class BackgroundResizer : MonoBehaviour
 
     GameObject parent;
 
-    GameObject srcollViewContent;
+    GameObject scrollViewContent;
 
     ScrollRect scrollRect;
 
@@ -28,13 +28,13 @@ public class BackgroundResizer : MonoBehaviour
     void Start()
     {
         parent = transform.parent.gameObject;
-        srcollViewContent = GameObject.FindGameObjectWithTag("ScrollViewContent");
+        scrollViewContent = GameObject.FindGameObjectWithTag("ScrollViewContent");
         scrollRect = GameObject.FindGameObjectWithTag("ScrollRect").gameObject.GetComponent<ScrollRect>();
 
         // Must run before the loops below, since they compare positions produced by this scaling.
         SpriteFunctions.ResizeSpriteToScreen(gameObject, Camera.main, 1, 1, parent, scrollRect);
 
-        RectTransform rect = srcollViewContent.GetComponent<RectTransform>();
+        RectTransform rect = scrollViewContent.GetComponent<RectTransform>();
 
         mapReferenceObject = GameObject.Find("MapReferenceObject").gameObject.transform;
         scrollObject = GameObject.FindGameObjectWithTag("ScrollReferenceObject").gameObject.transform;

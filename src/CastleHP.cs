@@ -51,16 +51,16 @@ public class CastleHP : MonoBehaviour
         }
     }
 
-    public void RemoveHp(int ammount)
+    public void RemoveHp(int amount)
     {
         // Clamps at zero so hp never goes negative.
-        if (ammount > hp)
+        if (amount > hp)
         {
             hp = 0;
         }
         else
         {
-            hp -= ammount;
+            hp -= amount;
         }
         StartCoroutine(RedBlink());
         GameController.i.castleHpText.text = "" + hp;

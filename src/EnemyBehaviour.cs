@@ -348,18 +348,18 @@ public class EnemyBehaviour : MonoBehaviour
         }
     }
 
-    public void HitWithoutSound(int ammount)
+    public void HitWithoutSound(int amount)
     {
         healthBar.SetActive(true);
 
-        currentHp = currentHp - ammount;
+        currentHp = currentHp - amount;
     }
 
-    public void Hit(int ammount)
+    public void Hit(int amount)
     {
         healthBar.SetActive(true);
 
-        currentHp = currentHp - ammount;
+        currentHp = currentHp - amount;
 
         if (Random.value < 0.5f)
         {

@@ -25,14 +25,14 @@ public static class SpriteFunctions
         float width = sr.bounds.size.x;
         float height = sr.bounds.size.y;
 
-        float wordlHeight = theCamera.orthographicSize * 2.0f;
+        float worldHeight = theCamera.orthographicSize * 2.0f;
         // Example: orthographic size 5 gives height 10; at 1920x1080 the width is 10/1080*1920,
         // about 17.8.
-        float worldWidth = wordlHeight / Screen.height * Screen.width;
+        float worldWidth = worldHeight / Screen.height * Screen.width;
 
         // Map wider than the screen relative to height uses width-fit, so the extra height scrolls
         // vertically.
-        if (worldWidth / width > wordlHeight / height)
+        if (worldWidth / width > worldHeight / height)
         {
             parent.transform.localScale = new Vector3((worldWidth / width) / fitToScreenWidth, parent.transform.localScale.y, parent.transform.localScale.z);
             parent.transform.localScale = new Vector3(parent.transform.localScale.x, (worldWidth / width) / fitToScreenHeight, parent.transform.localScale.z);
@@ -41,8 +41,8 @@ public static class SpriteFunctions
         }
         else
         {
-            parent.transform.localScale = new Vector3((wordlHeight / height) / fitToScreenWidth, parent.transform.localScale.y, parent.transform.localScale.z);
-            parent.transform.localScale = new Vector3(parent.transform.localScale.x, (wordlHeight / height) / fitToScreenHeight, parent.transform.localScale.z);
+            parent.transform.localScale = new Vector3((worldHeight / height) / fitToScreenWidth, parent.transform.localScale.y, parent.transform.localScale.z);
+            parent.transform.localScale = new Vector3(parent.transform.localScale.x, (worldHeight / height) / fitToScreenHeight, parent.transform.localScale.z);
             scrollView.GetComponent<ScrollRect>().horizontal = true;
             scrollView.GetComponent<ScrollRect>().vertical = false;
         }

@@ -483,11 +483,11 @@ public class TowerBehaviour : MonoBehaviour
         stone = Instantiate(AssetsContainer.i.stonePrefab, SpawnEnemies.i.spawnParent);
         stone.transform.position = transform.GetChild(1).GetChild(2).transform.position;
         stone.AddComponent(typeof(Stone));
-        Stone stoneclclass = stone.GetComponent<Stone>();
-        stoneclclass.damage = damage;
-        stoneclclass.catapult = transform.GetChild(1);
-        stoneclclass.radius = shotRadius;
-        stoneclclass.parentTower = this;
+        Stone reloadedStoneClass = stone.GetComponent<Stone>();
+        reloadedStoneClass.damage = damage;
+        reloadedStoneClass.catapult = transform.GetChild(1);
+        reloadedStoneClass.radius = shotRadius;
+        reloadedStoneClass.parentTower = this;
         // The catapult uses a fixed 2 s cooldown instead of shotDelay.
         yield return new WaitForSeconds(2);
         towerState = TowerState.Searching;
@@ -702,9 +702,9 @@ public class TowerBehaviour : MonoBehaviour
             // visible.
             lightning.EndObject = target;
 
-            LineRenderer lighningRenderer = transform.GetChild(0).gameObject.GetComponent<LineRenderer>();
+            LineRenderer lightningRenderer = transform.GetChild(0).gameObject.GetComponent<LineRenderer>();
             // The line is hidden for 0.3 s as a wind-up before the strike.
-            lighningRenderer.enabled = false;
+            lightningRenderer.enabled = false;
             
             yield return new WaitForSeconds(0.3f);
 
@@ -715,7 +715,7 @@ public class TowerBehaviour : MonoBehaviour
                 yield break;
             }
         
-            lighningRenderer.enabled = true;
+            lightningRenderer.enabled = true;
 
             SoundManager.i.PlayOneShot("blesk");
 
@@ -727,7 +727,7 @@ public class TowerBehaviour : MonoBehaviour
             
             yield return new WaitForSeconds(0.5f);
 
-            lighningRenderer.enabled = false;
+            lightningRenderer.enabled = false;
 
             // The 0.3 s wind-up plus the 0.5 s flash are subtracted so the whole cycle lasts about
             // shotDelay. For example, 2000 ms leaves 1.2 s. A shotDelay under 800 gives a negative

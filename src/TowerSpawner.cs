@@ -80,9 +80,9 @@ public class TowerSpawner : MonoBehaviour
         {
             // Clears the selection marker, child 1, on every option so only the tapped one shows
             // as chosen.
-            foreach (var buttonr in TowerTouchController.i.towerButtons)
+            foreach (var tb in TowerTouchController.i.towerButtons)
             {
-                buttonr.button.transform.GetChild(1).gameObject.SetActive(false);
+                tb.button.transform.GetChild(1).gameObject.SetActive(false);
             }
             
             select.SetActive(true);
@@ -126,9 +126,9 @@ public class TowerSpawner : MonoBehaviour
         }
         else
         {
-            foreach (var buttonr in TowerTouchController.i.towerButtons)
+            foreach (var tb in TowerTouchController.i.towerButtons)
             {
-                buttonr.button.transform.GetChild(1).gameObject.SetActive(false);
+                tb.button.transform.GetChild(1).gameObject.SetActive(false);
             }
             SetRadius(TowersData.i.towerStone[0].radius * 2);
             select.SetActive(true);
@@ -170,9 +170,9 @@ public class TowerSpawner : MonoBehaviour
         }
         else
         {
-            foreach (var buttonr in TowerTouchController.i.towerButtons)
+            foreach (var tb in TowerTouchController.i.towerButtons)
             {
-                buttonr.button.transform.GetChild(1).gameObject.SetActive(false);
+                tb.button.transform.GetChild(1).gameObject.SetActive(false);
             }
             SetRadius(TowersData.i.towerIce[0].radius * 2);
             select.SetActive(true);
@@ -212,9 +212,9 @@ public class TowerSpawner : MonoBehaviour
         }
         else
         {
-            foreach (var buttonr in TowerTouchController.i.towerButtons)
+            foreach (var tb in TowerTouchController.i.towerButtons)
             {
-                buttonr.button.transform.GetChild(1).gameObject.SetActive(false);
+                tb.button.transform.GetChild(1).gameObject.SetActive(false);
             }
             SetRadius(TowersData.i.towerFire[0].radius * 2);
             select.SetActive(true);
@@ -254,9 +254,9 @@ public class TowerSpawner : MonoBehaviour
         }
         else
         {
-            foreach (var buttonr in TowerTouchController.i.towerButtons)
+            foreach (var tb in TowerTouchController.i.towerButtons)
             {
-                buttonr.button.transform.GetChild(1).gameObject.SetActive(false);
+                tb.button.transform.GetChild(1).gameObject.SetActive(false);
             }
             SetRadius(TowersData.i.towerLightning[0].radius * 2);
             select.SetActive(true);
@@ -300,9 +300,9 @@ public class TowerSpawner : MonoBehaviour
         }
         else
         {
-            foreach (var buttonr in TowerTouchController.i.towerButtons)
+            foreach (var tb in TowerTouchController.i.towerButtons)
             {
-                buttonr.button.transform.GetChild(1).gameObject.SetActive(false);
+                tb.button.transform.GetChild(1).gameObject.SetActive(false);
             }
             // Index towerBehaviour.level holds next level's stats, since records are zero-based;
             // e.g. a level 2 tower previews index 2, its level 3 range.
