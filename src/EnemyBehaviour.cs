@@ -69,7 +69,7 @@ public class EnemyBehaviour : MonoBehaviour
         {
             // Spawner-created enemies look up their path by number and sort by id; self-spawned
             // ones receive a prepared list instead.
-            pathPoints = GameData.i.paths.FirstOrDefault(x => x.path == path).paths;
+            pathPoints = GameData.i.paths.FirstOrDefault(x => x.path == path).points;
             pathPoints = pathPoints.OrderBy(x => x.id).ToList();
         }
 
@@ -167,7 +167,7 @@ public class EnemyBehaviour : MonoBehaviour
 
                 List<PathPoint> transformPath = new List<PathPoint>();
 
-                foreach (var p in GameData.i.paths.FirstOrDefault(x => x.path == path).paths)
+                foreach (var p in GameData.i.paths.FirstOrDefault(x => x.path == path).points)
                 {
                     transformPath.Add(new PathPoint(p.Transform, p.path, p.id));
                 }

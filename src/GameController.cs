@@ -48,7 +48,7 @@ public class GameController : MonoBehaviour
 
         // One countdown widget per route, so every route can show its own timer in the same wave
         // without running out of pooled widgets.
-        foreach (Path paths in GameData.i.paths) 
+        foreach (Path path in GameData.i.paths) 
         {
             GameObject waweTimerObject = Instantiate(waweTimerPrefab, waweTimerParent, false);
             waweTimerObject.SetActive(false);
@@ -144,8 +144,8 @@ public class GameController : MonoBehaviour
         {
             // Throws if a wave names a route the map does not have, or if that route has no point
             // with id 0.
-            List<PathPoint> forPaths = GameData.i.paths.FirstOrDefault(x => x.path == pathPerWave).paths;
-            enemyPath.Add(forPaths.FirstOrDefault(x => x.id.Equals(0)).Transform);
+            List<PathPoint> points = GameData.i.paths.FirstOrDefault(x => x.path == pathPerWave).points;
+            enemyPath.Add(points.FirstOrDefault(x => x.id.Equals(0)).Transform);
         }        
         
         foreach (Transform pointData in enemyPath) 

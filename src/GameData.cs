@@ -60,9 +60,9 @@ public class GameData : MonoBehaviour
                         PathPoint point = new PathPoint(transform.transform, 0, 0);
                         // Duplicate ids within a route are dropped, so only the first object found
                         // with a given id is kept.
-                        if (paths.FirstOrDefault(x => x.path == 0).paths.Any(x => x.id == point.id) == false) 
+                        if (paths.FirstOrDefault(x => x.path == 0).points.Any(x => x.id == point.id) == false) 
                         {
-                            paths.FirstOrDefault(x => x.path == 0).paths.Add(point);
+                            paths.FirstOrDefault(x => x.path == 0).points.Add(point);
                         }
                     }
                     
@@ -79,9 +79,9 @@ public class GameData : MonoBehaviour
                             }
 
                             PathPoint point = new PathPoint(transform.transform, 0, idExists.m_Value.ToInt());
-                            if (paths.FirstOrDefault(x => x.path == 0).paths.Any(x => x.id == point.id) == false) 
+                            if (paths.FirstOrDefault(x => x.path == 0).points.Any(x => x.id == point.id) == false) 
                             {
-                                paths.FirstOrDefault(x => x.path == 0).paths.Add(point);
+                                paths.FirstOrDefault(x => x.path == 0).points.Add(point);
                             }
                         }
                         else if (idExists.m_Name == "path") 
@@ -94,9 +94,9 @@ public class GameData : MonoBehaviour
                             }
 
                             PathPoint point = new PathPoint(transform.transform, path.path, 0);
-                            if (paths.FirstOrDefault(x => x.path == path.path).paths.Any(x => x.id == point.id) == false) 
+                            if (paths.FirstOrDefault(x => x.path == path.path).points.Any(x => x.id == point.id) == false) 
                             {
-                                paths.FirstOrDefault(x => x.path == path.path).paths.Add(point);
+                                paths.FirstOrDefault(x => x.path == path.path).points.Add(point);
                             }
                         }
                     }
@@ -113,9 +113,9 @@ public class GameData : MonoBehaviour
 
                         CustomProperty id = superCustomProperties.m_Properties[0];
                         PathPoint point = new PathPoint(transform.transform, path.path, id.m_Value.ToInt());
-                        if (paths.FirstOrDefault(x => x.path == path.path).paths.Any(x => x.id == point.id) == false) 
+                        if (paths.FirstOrDefault(x => x.path == path.path).points.Any(x => x.id == point.id) == false) 
                         {
-                            paths.FirstOrDefault(x => x.path == path.path).paths.Add(point);
+                            paths.FirstOrDefault(x => x.path == path.path).points.Add(point);
                         }
                     }
                 }
@@ -145,11 +145,11 @@ public class GameData : MonoBehaviour
             }
         }
 
-        foreach (Path go in paths) 
+        foreach (Path path in paths) 
         {
             // Points are gathered in hierarchy order, so each route is sorted by id to give its
             // walking order.
-            go.paths = go.paths.OrderBy(x => x.id).ToList();
+            path.points = path.points.OrderBy(x => x.id).ToList();
         }
      }
 

@@ -6,12 +6,12 @@ using UnityEngine;
 /// </summary>
 public class Path 
 {
-    public List<PathPoint> paths;
+    public List<PathPoint> points;
     public int path;
 
-    public Path(List<PathPoint> paths, int path) 
+    public Path(List<PathPoint> points, int path) 
     {
-        this.paths = paths;
+        this.points = points;
         this.path = path;
     }
 }

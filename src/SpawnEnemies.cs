@@ -95,7 +95,7 @@ public class SpawnEnemies : MonoBehaviour
         yield return new WaitForSeconds(delay / 1000);
 
         // The path's point with id 0 is the spawn point. If no path or point matches, this throws.
-        PathPoint firstPoint = GameData.i.paths.FirstOrDefault(x => x.path == enemy.path).paths.FirstOrDefault(x => x.id == 0);
+        PathPoint firstPoint = GameData.i.paths.FirstOrDefault(x => x.path == enemy.path).points.FirstOrDefault(x => x.id == 0);
         
         GameObject spawned = Instantiate(enemyPrefabs.FirstOrDefault(x => x.enemyName == enemy.sprite).prefab,
             spawnParent,

@@ -119,17 +119,17 @@ public class SpellsManager : MonoBehaviour
                     bool isWorldPointOk = false;
                     for (int j = 0; j < GameData.i.paths.Count; j++)
                     {
-                        for (int k = 0; k < GameData.i.paths[j].paths.Count; k++)
+                        for (int k = 0; k < GameData.i.paths[j].points.Count; k++)
                         {
-                            Transform p1 = GameData.i.paths[j].paths[k].Transform;
+                            Transform p1 = GameData.i.paths[j].points[k].Transform;
                             float distance;
-                            if (k == GameData.i.paths[j].paths.Count - 1)
+                            if (k == GameData.i.paths[j].points.Count - 1)
                             {
                                 distance = Vector2.Distance(new Vector2(p1.transform.position.x, p1.transform.position.y), worldPoint);
                             }
                             else
                             {
-                                Transform p2 = GameData.i.paths[j].paths[k + 1].Transform;
+                                Transform p2 = GameData.i.paths[j].points[k + 1].Transform;
                                 distance = DistancePointToLineSegment(worldPoint, new Vector2(p1.transform.position.x, p1.transform.position.y), new Vector2(p2.transform.position.x, p2.transform.position.y));
                             }
 

@@ -15,7 +15,7 @@ public class LevelTests
         Assert.Equal("mapLava2", MapLoader.i.selectedMap.name);
         Assert.Equal(new[] { 0, 1 }, GameData.i.paths.Select(p => p.path).OrderBy(p => p));
         Path second = GameData.i.paths.First(p => p.path == 1);
-        Assert.Equal(new[] { "route1_point0", "route1_point1", "route1_point2", "route1_point3" }, second.paths.Select(p => p.Transform.name));
+        Assert.Equal(new[] { "route1_point0", "route1_point1", "route1_point2", "route1_point3" }, second.points.Select(p => p.Transform.name));
         Assert.Equal(new[] { "spot1", "spot2", "spot3", "spot4" }, GameData.i.towerButtons.Select(b => b.name));
         Assert.Equal(400, GameController.i.coins);
         Assert.Equal("1/3", Play.Get<TextMeshProUGUI>("WavesText").text);
@@ -36,9 +36,9 @@ public class LevelTests
 
         Path route = Assert.Single(GameData.i.paths);
         Assert.Equal(0, route.path);
-        Assert.Equal(Enumerable.Range(0, 6), route.paths.Select(p => p.id));
-        Assert.Equal("route0_point0", route.paths[0].Transform.name);
-        Assert.Equal("route0_point4", route.paths[4].Transform.name);
+        Assert.Equal(Enumerable.Range(0, 6), route.points.Select(p => p.id));
+        Assert.Equal("route0_point0", route.points[0].Transform.name);
+        Assert.Equal("route0_point4", route.points[4].Transform.name);
     }
 
     [Fact]
