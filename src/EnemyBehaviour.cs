@@ -150,11 +150,11 @@ public class EnemyBehaviour : MonoBehaviour
                 // id.
                 PathPoint point = new PathPoint(transform, path, index);
 
-                GameObject monsterPrefab = Instantiate(SpawnEnemies.i.enemyPrefabs.FirstOrDefault(x => x.enemyName == enemy.sprite).prefab, SpawnEnemies.i.spawnParent, false);
-                monsterPrefab.tag = "Enemy";
-                monsterPrefab.transform.localPosition = new Vector3(point.Transform.localPosition.x + Random.Range(-0.2f, 0.2f), point.Transform.localPosition.y + Random.Range(-0.2f, 0.2f), point.Transform.localPosition.z);
+                GameObject spawned = Instantiate(SpawnEnemies.i.enemyPrefabs.FirstOrDefault(x => x.enemyName == enemy.sprite).prefab, SpawnEnemies.i.spawnParent, false);
+                spawned.tag = "Enemy";
+                spawned.transform.localPosition = new Vector3(point.Transform.localPosition.x + Random.Range(-0.2f, 0.2f), point.Transform.localPosition.y + Random.Range(-0.2f, 0.2f), point.Transform.localPosition.z);
 
-                EnemyBehaviour e = monsterPrefab.GetComponent<EnemyBehaviour>();
+                EnemyBehaviour e = spawned.GetComponent<EnemyBehaviour>();
 
                 e.type = enemy.type;
                 e.sprite = enemy.sprite;
@@ -191,7 +191,7 @@ public class EnemyBehaviour : MonoBehaviour
 
                 // Registered so the game counts the child as alive, and the state is set back to
                 // Running so a level does not end while children exist.
-                SpawnEnemies.i.spawnedEnemies.Add(monsterPrefab);
+                SpawnEnemies.i.spawnedEnemies.Add(spawned);
 
                 GameController.i.gameState = GameController.GameState.Running;
             }
@@ -338,12 +338,12 @@ public class EnemyBehaviour : MonoBehaviour
         StartCoroutine(RemoveHpOnAttack(animationLength));
     }
 
-    private IEnumerator RemoveHpOnAttack(float elapsedTime)
+    private IEnumerator RemoveHpOnAttack(float interval)
     {
         // Castle keeps taking damage once per attack length until this enemy dies.
         while (isAlive)
         {
-            yield return new WaitForSeconds(elapsedTime);
+            yield return new WaitForSeconds(interval);
             CastleHP.i.RemoveHp(attack);
         }
     }

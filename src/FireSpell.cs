@@ -29,12 +29,12 @@ public class FireSpell : MonoBehaviour
     {
         // Ensures the hurt sound plays once per cast, no matter how many enemies are hit.
         bool once = true;
-        Vector2 worldPoint = new Vector2(transform.localPosition.x, transform.localPosition.y);
+        Vector2 localPoint = new Vector2(transform.localPosition.x, transform.localPosition.y);
         foreach (var enemy in SpawnEnemies.i.spawnedEnemies)
         {
             // The radius of 120 is divided by the grid's x scale so it stays a fixed size on the
             // scaled map. Positions are local to the shared spawn parent.
-            if (enemy != null && Vector2.Distance(new Vector2(enemy.transform.localPosition.x, enemy.transform.localPosition.y), worldPoint) < 120 / BackgroundResizer.i.grid.transform.localScale.x)
+            if (enemy != null && Vector2.Distance(new Vector2(enemy.transform.localPosition.x, enemy.transform.localPosition.y), localPoint) < 120 / BackgroundResizer.i.grid.transform.localScale.x)
             {
                 enemy.GetComponent<EnemyBehaviour>().HitWithoutSound(25);
                 if (once)

@@ -25,12 +25,12 @@ public class FreezeSpell : MonoBehaviour
 
     public void CastSpell()
     {
-        Vector2 worldPoint = new Vector2(transform.localPosition.x, transform.localPosition.y);
+        Vector2 localPoint = new Vector2(transform.localPosition.x, transform.localPosition.y);
         foreach (var enemy in SpawnEnemies.i.spawnedEnemies)
         {
             // The radius of 200 is scaled by the grid's x scale, as in the fire spell. Null
             // entries are enemies that were destroyed.
-            if (enemy != null && Vector2.Distance(new Vector2(enemy.transform.localPosition.x, enemy.transform.localPosition.y), worldPoint) < 200 / BackgroundResizer.i.grid.transform.localScale.x)
+            if (enemy != null && Vector2.Distance(new Vector2(enemy.transform.localPosition.x, enemy.transform.localPosition.y), localPoint) < 200 / BackgroundResizer.i.grid.transform.localScale.x)
             {
                 enemy.GetComponent<EnemyBehaviour>().Freeze(3000, 50.0f);
             }

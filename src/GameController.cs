@@ -153,26 +153,26 @@ public class GameController : MonoBehaviour
             GameObject wt = GetInactiveTimer();
             wt.transform.position = pointData.position;
 
-            RectTransform anchPos = wt.GetComponent<RectTransform>();
-            RectTransform parentWidth = waweTimerParent.gameObject.GetComponent<RectTransform>();
+            RectTransform timerRect = wt.GetComponent<RectTransform>();
+            RectTransform parentRect = waweTimerParent.gameObject.GetComponent<RectTransform>();
 
             // Only the first out-of-bounds edge is corrected; a widget past both a horizontal and
             // a vertical edge keeps its second overshoot.
-            if (anchPos.anchoredPosition.x < 0f)
+            if (timerRect.anchoredPosition.x < 0f)
             {
-                anchPos.anchoredPosition = new Vector2(100f, anchPos.anchoredPosition.y);
+                timerRect.anchoredPosition = new Vector2(100f, timerRect.anchoredPosition.y);
             }
-            else if (anchPos.anchoredPosition.x > parentWidth.rect.width)
+            else if (timerRect.anchoredPosition.x > parentRect.rect.width)
             {
-                anchPos.anchoredPosition = new Vector2(parentWidth.rect.width - 100f, anchPos.anchoredPosition.y);
+                timerRect.anchoredPosition = new Vector2(parentRect.rect.width - 100f, timerRect.anchoredPosition.y);
             }
-            else if (anchPos.anchoredPosition.y < 0f)
+            else if (timerRect.anchoredPosition.y < 0f)
             {
-                anchPos.anchoredPosition = new Vector2(anchPos.anchoredPosition.x, 100f);
+                timerRect.anchoredPosition = new Vector2(timerRect.anchoredPosition.x, 100f);
             }
-            else if (anchPos.anchoredPosition.y > parentWidth.rect.height)
+            else if (timerRect.anchoredPosition.y > parentRect.rect.height)
             {
-                anchPos.anchoredPosition = new Vector2(anchPos.anchoredPosition.x, parentWidth.rect.height - 100f);
+                timerRect.anchoredPosition = new Vector2(timerRect.anchoredPosition.x, parentRect.rect.height - 100f);
             }
 
             Timer t = wt.GetComponent<Timer>();

@@ -37,9 +37,9 @@ public class GameData : MonoBehaviour
     {
         paths = new List<Path>();
 
-        foreach (Transform transform in MapLoader.i.selectedMap.transform.GetComponentsInChildren<Transform>()) 
+        foreach (Transform child in MapLoader.i.selectedMap.transform.GetComponentsInChildren<Transform>()) 
         {
-            SuperObject superObject = transform.gameObject.GetComponent<SuperObject>();
+            SuperObject superObject = child.gameObject.GetComponent<SuperObject>();
             if (superObject != null) 
             {
                 // "poi" objects are route points. No properties means route 0, point 0; a single
@@ -47,7 +47,7 @@ public class GameData : MonoBehaviour
                 // properties are read as id first, route second.
                 if (superObject.m_Type == "poi") 
                 {
-                    SuperCustomProperties superCustomProperties = transform.gameObject.GetComponent<SuperCustomProperties>();
+                    SuperCustomProperties superCustomProperties = child.gameObject.GetComponent<SuperCustomProperties>();
                     if (superCustomProperties.m_Properties.Count == 0) 
                     {
                         Path path = new Path(new List<PathPoint>(), 0);
@@ -57,7 +57,7 @@ public class GameData : MonoBehaviour
                             paths.Add(path);
                         }
 
-                        PathPoint point = new PathPoint(transform.transform, 0, 0);
+                        PathPoint point = new PathPoint(child.transform, 0, 0);
                         // Duplicate ids within a route are dropped, so only the first object found
                         // with a given id is kept.
                         if (paths.FirstOrDefault(x => x.path == 0).points.Any(x => x.id == point.id) == false) 
@@ -68,8 +68,8 @@ public class GameData : MonoBehaviour
                     
                     if (superCustomProperties.m_Properties.Count == 1) 
                     {
-                        CustomProperty idExists = superCustomProperties.m_Properties[0];
-                        if (idExists.m_Name == "idx") 
+                        CustomProperty property = superCustomProperties.m_Properties[0];
+                        if (property.m_Name == "idx") 
                         {
                             Path path = new Path(new List<PathPoint>(), 0);
 
@@ -78,22 +78,22 @@ public class GameData : MonoBehaviour
                                 paths.Add(path);
                             }
 
-                            PathPoint point = new PathPoint(transform.transform, 0, idExists.m_Value.ToInt());
+                            PathPoint point = new PathPoint(child.transform, 0, property.m_Value.ToInt());
                             if (paths.FirstOrDefault(x => x.path == 0).points.Any(x => x.id == point.id) == false) 
                             {
                                 paths.FirstOrDefault(x => x.path == 0).points.Add(point);
                             }
                         }
-                        else if (idExists.m_Name == "path") 
+                        else if (property.m_Name == "path") 
                         {
-                            Path path = new Path(new List<PathPoint>(), idExists.m_Value.ToInt());
+                            Path path = new Path(new List<PathPoint>(), property.m_Value.ToInt());
 
                             if (paths.Any(x => x.path == path.path) == false) 
                             {
                                 paths.Add(path);
                             }
 
-                            PathPoint point = new PathPoint(transform.transform, path.path, 0);
+                            PathPoint point = new PathPoint(child.transform, path.path, 0);
                             if (paths.FirstOrDefault(x => x.path == path.path).points.Any(x => x.id == point.id) == false) 
                             {
                                 paths.FirstOrDefault(x => x.path == path.path).points.Add(point);
@@ -112,7 +112,7 @@ public class GameData : MonoBehaviour
                         }
 
                         CustomProperty id = superCustomProperties.m_Properties[0];
-                        PathPoint point = new PathPoint(transform.transform, path.path, id.m_Value.ToInt());
+                        PathPoint point = new PathPoint(child.transform, path.path, id.m_Value.ToInt());
                         if (paths.FirstOrDefault(x => x.path == path.path).points.Any(x => x.id == point.id) == false) 
                         {
                             paths.FirstOrDefault(x => x.path == path.path).points.Add(point);

@@ -66,7 +66,7 @@ public class LocalizationManager
     //initialize localization dictionary, inner dictionary maps String id and localized text, outter dkictionary maps languages and inner dicts
     for(int i = 0; i < languages.Length; i++)
          {
-            Dictionary<string, string> tmp = new Dictionary<string, string>();
+            Dictionary<string, string> texts = new Dictionary<string, string>();
             
             string lang = languages[i];
 
@@ -76,10 +76,10 @@ public class LocalizationManager
                  // entry in languages must match a field of XMLLocalizedStringNode exactly.
                  string text = (string) localizedStrings.xmlLocalizedStringNodes[j].GetType().GetField(lang).GetValue(localizedStrings.xmlLocalizedStringNodes[j]);
                  // A duplicate id in the XML throws here and stops loading.
-                 tmp.Add(localizedStrings.xmlLocalizedStringNodes[j].id, text);
+                 texts.Add(localizedStrings.xmlLocalizedStringNodes[j].id, text);
             }
 
-            localizedContent.Add(lang, tmp);
+            localizedContent.Add(lang, texts);
          }
    }
 

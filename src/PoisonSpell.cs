@@ -25,12 +25,12 @@ public class PoisonSpell : MonoBehaviour
     
     public void CastSpell()
     {
-        Vector2 worldPoint = new Vector2(transform.localPosition.x, transform.localPosition.y);
+        Vector2 localPoint = new Vector2(transform.localPosition.x, transform.localPosition.y);
         foreach (var enemy in SpawnEnemies.i.spawnedEnemies)
         {
             // The radius of 300 is scaled by the grid's x scale and is the widest of the three
             // spells.
-            if (enemy != null && Vector2.Distance(new Vector2(enemy.transform.localPosition.x, enemy.transform.localPosition.y), worldPoint) < 300 / BackgroundResizer.i.grid.transform.localScale.x)
+            if (enemy != null && Vector2.Distance(new Vector2(enemy.transform.localPosition.x, enemy.transform.localPosition.y), localPoint) < 300 / BackgroundResizer.i.grid.transform.localScale.x)
             {
                 enemy.GetComponent<EnemyBehaviour>().Poison(5.0f);
             }

@@ -68,9 +68,9 @@ public class SpellsManager : MonoBehaviour
             activeSpells.Add(toxicSpell);
         }
 
-        foreach (var a in activeSpells)
+        foreach (var spell in activeSpells)
         {
-            a.SetActive(true);
+            spell.SetActive(true);
         }
 
         // Centres the buttons at y = 65 with a gap of 100. For example, two buttons go at x = -50
@@ -101,10 +101,10 @@ public class SpellsManager : MonoBehaviour
     {
         if (Input.GetMouseButtonDown(0))
         {
-            var a = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
+            var mousePos = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
             // A zero-direction ray returns every collider under the cursor.
-            var raycastHit2Ds = Physics2D.RaycastAll(Camera.main.ScreenToWorldPoint(a), Vector2.zero);
-            var worldPoint = Camera.main.ScreenToWorldPoint(a);
+            var raycastHit2Ds = Physics2D.RaycastAll(Camera.main.ScreenToWorldPoint(mousePos), Vector2.zero);
+            var worldPoint = Camera.main.ScreenToWorldPoint(mousePos);
             // Clicks on tower buttons are left to the tower UI.
             if (raycastHit2Ds.Any(x => x.collider.tag == "UITowerButton"))
                 return;

@@ -11,18 +11,18 @@ public class Stone : MonoBehaviour
     public Transform catapult;
     public Vector3 targetLastPosition;
     public Vector3 targetLastLocalPosition;
-    float animation;
+    float flightTime;
 
     public TowerBehaviour parentTower;
 
-    float random;
+    float aimOffset;
 
     void Start()
     {
         shot = false;
         // One offset is added to both x and y of the aim point and kept for the stone's whole
         // life, so each stone lands up to 0.2 units diagonally off its target.
-        random = UnityEngine.Random.Range(-0.2f, 0.2f);
+        aimOffset = UnityEngine.Random.Range(-0.2f, 0.2f);
     }
 
     bool explosion;
@@ -44,19 +44,19 @@ public class Stone : MonoBehaviour
                 shot = false;
                 return;
             }
-            animation += Time.deltaTime;
-            // Keeps the parabola parameter animation / 1.5 within 0 to 1.
-            animation %= 1.5f;
+            flightTime += Time.deltaTime;
+            // Keeps the parabola parameter flightTime / 1.5 within 0 to 1.
+            flightTime %= 1.5f;
 
             if (target != null)
             {
-                targetLastPosition = new Vector3(target.transform.position.x + random, target.transform.position.y + random, target.transform.position.z);
-                targetLastLocalPosition = new Vector3(target.transform.localPosition.x + random, target.transform.localPosition.y + random, target.transform.localPosition.z);
-                transform.position = MathParabola.Parabola(new Vector3(catapult.transform.position.x, catapult.transform.position.y, catapult.transform.position.z), new Vector3(target.transform.position.x +random, target.transform.position.y + random, target.transform.position.z), 1.5f, animation / 1.5f);
+                targetLastPosition = new Vector3(target.transform.position.x + aimOffset, target.transform.position.y + aimOffset, target.transform.position.z);
+                targetLastLocalPosition = new Vector3(target.transform.localPosition.x + aimOffset, target.transform.localPosition.y + aimOffset, target.transform.localPosition.z);
+                transform.position = MathParabola.Parabola(new Vector3(catapult.transform.position.x, catapult.transform.position.y, catapult.transform.position.z), new Vector3(target.transform.position.x +aimOffset, target.transform.position.y + aimOffset, target.transform.position.z), 1.5f, flightTime / 1.5f);
             }
             else
             {
-                transform.position = MathParabola.Parabola(new Vector3(catapult.transform.position.x, catapult.transform.position.y, catapult.transform.position.z), new Vector3(targetLastPosition.x, targetLastPosition.y, targetLastPosition.z), 1.5f, animation / 1.5f);
+                transform.position = MathParabola.Parabola(new Vector3(catapult.transform.position.x, catapult.transform.position.y, catapult.transform.position.z), new Vector3(targetLastPosition.x, targetLastPosition.y, targetLastPosition.z), 1.5f, flightTime / 1.5f);
             }
 
             // Landing is tested against the last recorded local position. If the target is gone,
