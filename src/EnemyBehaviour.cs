@@ -210,7 +210,7 @@ public class EnemyBehaviour : MonoBehaviour
         }
 
         // Bar width equals currentHp/life; negative health gives a negative scale until Die runs.
-        health.transform.localScale = new Vector3(1f / (life / (float)currentHp), health.transform.localScale.y, health.transform.localScale.z);
+        health.transform.localScale = new Vector3(1f / (life / currentHp), health.transform.localScale.y, health.transform.localScale.z);
 
         // isAlive makes the death sequence start only once even though Update keeps seeing health
         // at or below zero.
@@ -450,21 +450,19 @@ public class EnemyBehaviour : MonoBehaviour
     {
         float startTime = Time.time;
 
-        // The local copy holds the enemy's normal speed, not a stunned or slowed one, and the loop
-        // keeps forcing zero so other effects cannot restart movement.
-        float speed = speedHolder;
-
+        // The loop keeps forcing zero so other effects cannot restart movement; the enemy's normal
+        // speed, not a stunned or slowed one, is put back after.
         spriteRenderer.color = new Color(0.3404236f, 0.9622642f, 0.9314442f);
 
         while (Time.time - startTime < (effectDuration / 1000f))
         {
-            this.speed = 0f;
+            speed = 0f;
 
             yield return null;
         }
 
         spriteRenderer.color = new Color(1f, 1f, 1f);
 
-        this.speed = speed;
+        speed = speedHolder;
     }
 }

@@ -39,9 +39,8 @@ public class MapLoader : MonoBehaviour
             selectedMapName = "mapLava2";
         }
 
-        GameObject go = null;
         // Throws if the name is not in maps or the resource fails to load.
-        go = Resources.Load<GameObject>(maps.FirstOrDefault(x => x.mapName == selectedMapName).path);
+        GameObject go = Resources.Load<GameObject>(maps.FirstOrDefault(x => x.mapName == selectedMapName).path);
         selectedMap = Instantiate(go, mapParent);
         // Drops the "(Clone)" suffix so GameData can match the name to a level's tileMap.
         selectedMap.name = go.name;

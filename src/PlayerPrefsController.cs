@@ -34,8 +34,8 @@ public class PlayerPrefsController : MonoBehaviour
         i = this;
         DontDestroyOnLoad(this);
 
-        var LoadedLevels = Resources.Load<TextAsset>(resourcePath) as TextAsset;
-        serializedLevels = JsonUtility.FromJson<GameData.SerializedLevels>(LoadedLevels.text);
+        var loadedLevels = Resources.Load<TextAsset>(resourcePath);
+        serializedLevels = JsonUtility.FromJson<GameData.SerializedLevels>(loadedLevels.text);
     }
 
     void Start()

@@ -36,15 +36,15 @@ public static class SpriteFunctions
         {
             parent.transform.localScale = new Vector3((worldWidth / width) / fitToScreenWidth, parent.transform.localScale.y, parent.transform.localScale.z);
             parent.transform.localScale = new Vector3(parent.transform.localScale.x, (worldWidth / width) / fitToScreenHeight, parent.transform.localScale.z);
-            scrollView.GetComponent<ScrollRect>().horizontal = false;
-            scrollView.GetComponent<ScrollRect>().vertical = true;
+            scrollView.horizontal = false;
+            scrollView.vertical = true;
         }
         else
         {
             parent.transform.localScale = new Vector3((worldHeight / height) / fitToScreenWidth, parent.transform.localScale.y, parent.transform.localScale.z);
             parent.transform.localScale = new Vector3(parent.transform.localScale.x, (worldHeight / height) / fitToScreenHeight, parent.transform.localScale.z);
-            scrollView.GetComponent<ScrollRect>().horizontal = true;
-            scrollView.GetComponent<ScrollRect>().vertical = false;
+            scrollView.horizontal = true;
+            scrollView.vertical = false;
         }
 
         // Anchors the map's top-left corner to the camera's top-left viewport corner.

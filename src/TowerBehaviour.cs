@@ -282,8 +282,7 @@ public class TowerBehaviour : MonoBehaviour
         float rotationZ = Mathf.Atan2(difference.y, difference.x) * Mathf.Rad2Deg;
         // The arrow keeps this unclamped angle, so it flies along the true heading. Only the
         // archer sprites are clamped below.
-        float pom = rotationZ;
-        Quaternion arrowQuaternion = Quaternion.Euler(0f, 0f, pom);
+        Quaternion arrowQuaternion = Quaternion.Euler(0f, 0f, rotationZ);
 
         // When the target is to the lower left, the aim is capped at -135. For example, -100
         // becomes -135. Atan2 never goes below -180, so the -225 bound is never reached.
