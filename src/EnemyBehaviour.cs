@@ -81,7 +81,7 @@ public class EnemyBehaviour : MonoBehaviour
         }
         else
         {
-            offset = new Vector2(0f, 0);
+            offset = Vector2.zero;
             animator = transform.GetComponent<Animator>();
             spriteRenderer = transform.GetComponent<SpriteRenderer>();
         }
@@ -384,7 +384,7 @@ public class EnemyBehaviour : MonoBehaviour
         speed = ((speedHolder / 100) * slowdown);
         spriteRenderer.color = new Color(0.3632075f, 0.7064882f, 1f);
         yield return new WaitForSeconds(duration / 1000);
-        spriteRenderer.color = new Color(1f, 1f, 1f);
+        spriteRenderer.color = Color.white;
         speed = speedHolder;
     }
 
@@ -408,7 +408,7 @@ public class EnemyBehaviour : MonoBehaviour
             yield return new WaitForSeconds(1);
         }
 
-        spriteRenderer.color = new Color(1f, 1f, 1f);
+        spriteRenderer.color = Color.white;
     }
 
     //FIRE
@@ -434,7 +434,7 @@ public class EnemyBehaviour : MonoBehaviour
         Hit(2);
         yield return new WaitForSeconds(0.5f);
         Hit(2);
-        spriteRenderer.color = new Color(1f, 1f, 1f);
+        spriteRenderer.color = Color.white;
     }
 
     //LIGHTNING
@@ -461,7 +461,7 @@ public class EnemyBehaviour : MonoBehaviour
             yield return null;
         }
 
-        spriteRenderer.color = new Color(1f, 1f, 1f);
+        spriteRenderer.color = Color.white;
 
         speed = speedHolder;
     }

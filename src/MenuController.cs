@@ -180,10 +180,10 @@ public class MenuController : MonoBehaviour
             yield return null;
         }
         // The last step stops short of 1, so the images are made fully opaque at the end.
-        menuImg.color = new Color(1, 1, 1, 1);
+        menuImg.color = Color.white;
         foreach (Image img in menuImages)
         {
-            img.color = new Color(1, 1, 1, 1);
+            img.color = Color.white;
         }
     }
 
@@ -219,7 +219,7 @@ public class MenuController : MonoBehaviour
         }
         foreach (Image img in menuImages)
         {
-            img.color = new Color(1, 1, 1, 1);
+            img.color = Color.white;
         }
     }
 

@@ -20,7 +20,7 @@ public static class SpriteFunctions
 
         // Scale is reset first so the bounds measured below are the map's own size, not a previous
         // scaling.
-        theSprite.transform.localScale = new Vector3(1, 1, 1);
+        theSprite.transform.localScale = Vector3.one;
 
         float width = sr.bounds.size.x;
         float height = sr.bounds.size.y;

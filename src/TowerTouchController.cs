@@ -155,7 +155,7 @@ public class TowerTouchController : MonoBehaviour
         }
         else
         {
-            tsRadius.anchoredPosition = new Vector2(0, 0);
+            tsRadius.anchoredPosition = Vector2.zero;
             decription.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -186.6f);
         }
 
