@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using Type = TowerBehaviour.TowerType;
 
-/// <summary>The rules the jobs rest on, and the helpers other code may call.</summary>
+/// <summary>The rules that the menu and the levels rest on, and the helpers other code may call.</summary>
 public class RuleTests
 {
     [Fact]
