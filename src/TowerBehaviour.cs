@@ -230,10 +230,10 @@ public class TowerBehaviour : MonoBehaviour
         }
         else
         {
-            archers[0].transform.rotation = archers[0].transform.rotation = Quaternion.identity;
+            archers[0].transform.rotation = Quaternion.identity;
             archers[0].GetComponent<SpriteRenderer>().flipY = false;
 
-            archers[1].transform.rotation = archers[0].transform.rotation = Quaternion.identity;
+            archers[1].transform.rotation = Quaternion.identity;
             archers[1].GetComponent<SpriteRenderer>().flipY = false;
         }
     }
