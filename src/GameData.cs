@@ -57,7 +57,7 @@ public class GameData : MonoBehaviour
                             paths.Add(path);
                         }
 
-                        PathPoint point = new PathPoint(child.transform, 0, 0);
+                        PathPoint point = new PathPoint(child, 0, 0);
                         // Duplicate ids within a route are dropped, so only the first object found
                         // with a given id is kept.
                         if (paths.FirstOrDefault(x => x.path == 0).points.Any(x => x.id == point.id) == false) 
@@ -78,7 +78,7 @@ public class GameData : MonoBehaviour
                                 paths.Add(path);
                             }
 
-                            PathPoint point = new PathPoint(child.transform, 0, property.m_Value.ToInt());
+                            PathPoint point = new PathPoint(child, 0, property.m_Value.ToInt());
                             if (paths.FirstOrDefault(x => x.path == 0).points.Any(x => x.id == point.id) == false) 
                             {
                                 paths.FirstOrDefault(x => x.path == 0).points.Add(point);
@@ -93,7 +93,7 @@ public class GameData : MonoBehaviour
                                 paths.Add(path);
                             }
 
-                            PathPoint point = new PathPoint(child.transform, path.path, 0);
+                            PathPoint point = new PathPoint(child, path.path, 0);
                             if (paths.FirstOrDefault(x => x.path == path.path).points.Any(x => x.id == point.id) == false) 
                             {
                                 paths.FirstOrDefault(x => x.path == path.path).points.Add(point);
@@ -112,7 +112,7 @@ public class GameData : MonoBehaviour
                         }
 
                         CustomProperty id = superCustomProperties.m_Properties[0];
-                        PathPoint point = new PathPoint(child.transform, path.path, id.m_Value.ToInt());
+                        PathPoint point = new PathPoint(child, path.path, id.m_Value.ToInt());
                         if (paths.FirstOrDefault(x => x.path == path.path).points.Any(x => x.id == point.id) == false) 
                         {
                             paths.FirstOrDefault(x => x.path == path.path).points.Add(point);
